@@ -320,7 +320,7 @@ namespace PelvoZa.DataAccess
         #region GetCensusGeometryInfo 01-04-2012
         public int GetCensusGeometryInfo()
         {
-            int totalMapObjs = 0;
+            int totalMapObjs = GetCensusGeometry().Count;
             return totalMapObjs;
         }//end GetCensusGeometryInfo 
         #endregion //end GetCensusGeometryInfo
@@ -356,6 +356,22 @@ namespace PelvoZa.DataAccess
         public List<LayerFieldDataDTO> GetLayerFieldData(int iLayerID)
         {
             List<LayerFieldDataDTO> ePolygonData = new List<LayerFieldDataDTO>();
+            string EXEC = "usp_tl10GetLayerFieldData10";
+            using (SqlConnection con = Connect())
+            {
+                SqlCommand cmd = new SqlCommand(EXEC, con);
+                cmd.CommandType = CommandType.StoredProcedure;
+                SqlParameter pLayerID = cmd.Parameters.AddWithValue("iLayerID", iLayerID);
+                pLayerID.Direction = System.Data.ParameterDirection.Input;
+                con.Open();
+                using (SqlDataReader rdr = cmd.ExecuteReader())
+                {
+                    while (rdr.Read())
+                    {
+                        ePolygonData.Add(LayerFieldDataDTODataContract.DataContract(rdr));
+                    }
+                }
+            }//end using (SqlConnection con = Connect())
 
             return ePolygonData;
         }
@@ -392,6 +408,20 @@ namespace PelvoZa.DataAccess
         public List<DataDictionaryPartDTO> GetDataDictionaryParts()
         {
            List<DataDictionaryPartDTO> ddpDTOList = new List<DataDictionaryPartDTO>();
+           string EXEC = "usp_tl10GetDataDictionaryParts10";
+           using (SqlConnection con = Connect())
+           {
+               SqlCommand cmd = new SqlCommand(EXEC, con);
+               cmd.CommandType = CommandType.StoredProcedure;
+               con.Open();
+               using (SqlDataReader rdr = cmd.ExecuteReader())
+               {
+                   while (rdr.Read())
+                   {
+                       ddpDTOList.Add(DataDictionaryPartDTODataContract.DataContract(rdr));
+                   }
+               }
+           }//end using (SqlConnection con = Connect())
 
            return ddpDTOList;
         }//end GetDataDictionaryParts
@@ -865,6 +895,22 @@ namespace PelvoZa.DataAccess
         public List<DataDictionaryDenominatorDTO> GetDataDictionaryDenominators(string iDataPartIDList)
         {
             List<DataDictionaryDenominatorDTO> ddpDTOList = new List<DataDictionaryDenominatorDTO>();
+            string EXEC = "usp_tl10GetDataDictionaryDenominators10";
+            using (SqlConnection con = Connect())
+            {
+                SqlCommand cmd = new SqlCommand(EXEC, con);
+                cmd.CommandType = CommandType.StoredProcedure;
+                SqlParameter pDataPartIDList = cmd.Parameters.AddWithValue("iDataPartIDList", iDataPartIDList);
+                pDataPartIDList.Direction = System.Data.ParameterDirection.Input;
+                con.Open();
+                using (SqlDataReader rdr = cmd.ExecuteReader())
+                {
+                    while (rdr.Read())
+                    {
+                        ddpDTOList.Add(DataDictionaryDenominatorDTODataContract.DataContract(rdr));
+                    }
+                }
+            }//end using (SqlConnection con = Connect())
 
             return ddpDTOList;
         }//end GetDataDictionaryDenominators

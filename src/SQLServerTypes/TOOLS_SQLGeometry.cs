@@ -123,7 +123,7 @@ namespace PelvoZa.DataAccess.SQLServerTypes
             return new MapMultiShapeEntryDTO()
             {
                 shapeType = MapMultiShapeType.Point,
-                ExteriorRing = GetExteriorRing(sqlGeom)
+                ExteriorRing = GetLineString(sqlGeom)
             };
         }
 

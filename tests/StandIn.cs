@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+using SqlServer;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PelvoZa.DataAccess.Tests
+{
+    /// <summary>
+    /// Starts the SQL Server stand-in with sample.sql once, on the port that App.config names,
+    /// and loads the lookups from it.
+    /// </summary>
+    public static class StandIn
+    {
+        private static readonly Lazy<bool> started = new Lazy<bool>(() =>
+        {
+            new TdsServer(14331, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sample.sql"))).Start();
+            DAL_Global.InitializeLocalStorageOfDatabaseLookupTables();
+            return true;
+        });
+
+        public static DAL_CensusData Dal()
+        {
+            _ = started.Value;
+            return new DAL_CensusData();
+        }
+    }
+}
