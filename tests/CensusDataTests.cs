@@ -72,7 +72,10 @@ namespace PelvoZa.DataAccess.Tests
         [Fact]
         public void UpdateLayerRegionReturnsTheStoredRegion()
         {
-            string wkt = "POLYGON ((-97.5 30, -97 30, -97 30.6, -97.5 30.6, -97.5 30))";
+            // Long enough (over 4000 characters) to travel as nvarchar(max) and to come back in
+            // several packets.
+            string edge = string.Join(", ", Enumerable.Range(0, 400).Select(i => (-97.5 + i / 800.0) + " 30"));
+            string wkt = "POLYGON ((" + edge + ", -97 30, -97 30.6, -97.5 30.6, -97.5 30))";
 
             SQLRegionDTO region = StandIn.Dal().UpdateLayerRegion(2, 102, -97.3, 30.3, wkt, 30.6, -97, 30, -97.5).Single();
 

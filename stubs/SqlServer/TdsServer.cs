@@ -138,9 +138,7 @@ namespace SqlServer
                 {
                     case 0x26:
                         r.ReadByte();
-                        byte size = r.ReadByte();
-                        value = size == 0 ? DBNull.Value : size == 4 ? r.ReadInt32() : (object)r.ReadInt64();
-                        value = size == 0 ? value : Convert.ToInt64(value);
+                        value = r.ReadByte() == 0 ? DBNull.Value : (object)(long)r.ReadInt32();
                         break;
                     case 0x6D:
                         r.ReadByte();
