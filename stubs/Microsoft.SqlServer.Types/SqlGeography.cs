@@ -6,7 +6,6 @@ using System.Data.SqlTypes;
 using System.IO;
 using Microsoft.SqlServer.Server;
 using NetTopologySuite.Geometries;
-using NetTopologySuite.IO;
 
 namespace Microsoft.SqlServer.Types
 {
@@ -35,8 +34,7 @@ namespace Microsoft.SqlServer.Types
         public static SqlGeography STGeomFromText(SqlChars geometryTaggedText, int srid)
         {
             SqlGeography read = new SqlGeography();
-            read.geography = new WKTReader().Read(new string(geometryTaggedText.Value));
-            read.geography.SRID = srid;
+            read.geography = ShapeFormat.FromText(geometryTaggedText, srid);
             return read;
         }
 
@@ -69,20 +67,14 @@ namespace Microsoft.SqlServer.Types
             return IsNull ? "Null" : geography.AsText();
         }
 
-        /// <summary>
-        /// The UDT bytes: the SRID, then the well-known binary.
-        /// </summary>
         public void Write(BinaryWriter w)
         {
-            w.Write(geography.SRID);
-            w.Write(new WKBWriter().Write(geography));
+            ShapeFormat.Write(w, geography);
         }
 
         public void Read(BinaryReader r)
         {
-            int srid = r.ReadInt32();
-            geography = new WKBReader().Read(r.BaseStream);
-            geography.SRID = srid;
+            geography = ShapeFormat.Read(r);
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using System.IO;
 using Microsoft.SqlServer.Server;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Geometries.Utilities;
-using NetTopologySuite.IO;
 
 namespace Microsoft.SqlServer.Types
 {
@@ -41,9 +40,7 @@ namespace Microsoft.SqlServer.Types
 
         public static SqlGeometry STGeomFromText(SqlChars geometryTaggedText, int srid)
         {
-            Geometry read = new WKTReader().Read(new string(geometryTaggedText.Value));
-            read.SRID = srid;
-            return new SqlGeometry(read);
+            return new SqlGeometry(ShapeFormat.FromText(geometryTaggedText, srid));
         }
 
         public static SqlGeometry STPointFromText(SqlChars pointTaggedText, int srid)
@@ -214,20 +211,14 @@ namespace Microsoft.SqlServer.Types
             return IsNull ? "Null" : geometry.AsText();
         }
 
-        /// <summary>
-        /// The UDT bytes: the SRID, then the well-known binary.
-        /// </summary>
         public void Write(BinaryWriter w)
         {
-            w.Write(geometry.SRID);
-            w.Write(new WKBWriter().Write(geometry));
+            ShapeFormat.Write(w, geometry);
         }
 
         public void Read(BinaryReader r)
         {
-            int srid = r.ReadInt32();
-            geometry = new WKBReader().Read(r.BaseStream);
-            geometry.SRID = srid;
+            geometry = ShapeFormat.Read(r);
         }
 
         private static LineString AsLineString(LineString ring)
