@@ -673,7 +673,7 @@ namespace PelvoZa.DataAccess
         {
             List<DataDictionaryDTO> layerDDList = new List<DataDictionaryDTO>();
 
-            SqlConnection conn = Connect();
+            using SqlConnection conn = Connect();
 
             // The table name is built from the layer's prefix followed by "Dictionary", so each
             // layer needs a table with that name.
@@ -825,7 +825,7 @@ namespace PelvoZa.DataAccess
             List<LayerDTO> eLayerList = new List<LayerDTO>();
             string EXEC = "usp_tl10GetLayers10";
 
-            SqlConnection conn = Connect();
+            using SqlConnection conn = Connect();
 
             SqlCommand cmd = new SqlCommand(EXEC, conn );
             cmd.CommandType = CommandType.StoredProcedure;

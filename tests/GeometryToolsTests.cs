@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
+using System.Globalization;
 using System.Linq;
 using Microsoft.SqlServer.Types;
 using PelvoZa.DataAccess.SQLServerTypes;
@@ -19,6 +20,23 @@ namespace PelvoZa.DataAccess.Tests
         private static string LatLng(IEnumerable<PointDTO> points)
         {
             return string.Join(" ", points.Select(p => p.latitude + "," + p.longitude));
+        }
+
+        /// <summary>
+        /// Runs the action where the decimal separator is a comma, as on a German machine.
+        /// </summary>
+        private static void InCommaCulture(Action action)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -51,6 +69,8 @@ namespace PelvoZa.DataAccess.Tests
 
             Assert.True((bool)TOOLS_SQLGeometry.BuildShape(polygon).STEquals(Shape("POLYGON ((-98 30, -97 30, -97 31, -98 30))")));
             Assert.Throws<Exception>(() => TOOLS_SQLGeometry.BuildShape(new MapMultiShapeDTO { shapeType = MapMultiShapeType.Point }));
+            polygon.shapeList[0].ExteriorRing[1] = new PointDTO(30, -97.5);
+            InCommaCulture(() => Assert.True((bool)TOOLS_SQLGeometry.BuildShape(polygon).STEquals(Shape("POLYGON ((-98 30, -97.5 30, -97 31, -98 30))"))));
         }
 
         [Fact]
@@ -64,6 +84,8 @@ namespace PelvoZa.DataAccess.Tests
             Assert.True((bool)TOOLS_SQLGeometry.BuildBoxFromBoundingBoxDTO(box).STEquals(expected));
             Assert.True((bool)TOOLS_SQLGeometry.BuildBoxFromPoint(30, -97, 1).STEquals(expected));
             Assert.True((bool)TOOLS_SQLGeometry.BuildBoxFromCorners(31, 29, -96, -98).STEquals(expected));
+            InCommaCulture(() => Assert.True((bool)TOOLS_SQLGeometry.BuildBoxFromCorners(30.5, 29.5, -96.5, -97.5)
+                .STEquals(Shape("POLYGON ((-97.5 29.5, -96.5 29.5, -96.5 30.5, -97.5 30.5, -97.5 29.5))"))));
         }
 
         [Fact]
@@ -100,6 +122,8 @@ namespace PelvoZa.DataAccess.Tests
             PointDTO label = TOOLS_SQLGeometry.GetLabelLocation(shape);
 
             Assert.True((bool)shape.STContains(Shape("POINT (" + label.longitude + " " + label.latitude + ")")));
+            InCommaCulture(() => label = TOOLS_SQLGeometry.GetLabelLocation(Shape("POLYGON ((0 0, 5 0, 5 1, 1 1, 1 5, 0 5, 0 0))")));
+            Assert.Equal("0.5,2.5", LatLng(new[] { label }));
         }
 
         [Fact]
@@ -118,9 +142,15 @@ namespace PelvoZa.DataAccess.Tests
             SqlGeometry shape = Shape("MULTIPOLYGON (((-98 30, -97 30, -97 30, -97 31, -98 31, -98 30), (-97.8 30.2, -97.2 30.2, -97.2 30.8, -97.8 30.8, -97.8 30.2)),"
                 + " ((-96 30, -95 30, -95 31, -96 31, -96 30)), ((-94 30, -93.999 30, -93.999 30.001, -94 30.001, -94 30)))");
 
-            List<Polygon> polygons = PolygonTools.GetPolygons(shape, 8);
-            List<Polygon> cleaned = PolygonTools.CleanPolygons(polygons);
-            SqlGeometry reduced = TOOLS_SQLGeometry.CreateNewGeomFromReducedShape(cleaned);
+            List<Polygon> polygons = null;
+            List<Polygon> cleaned = null;
+            SqlGeometry reduced = null;
+            InCommaCulture(() =>
+            {
+                polygons = PolygonTools.GetPolygons(shape, 8);
+                cleaned = PolygonTools.CleanPolygons(polygons);
+                reduced = TOOLS_SQLGeometry.CreateNewGeomFromReducedShape(cleaned);
+            });
 
             Assert.Equal(3, polygons.Count);
             Assert.Equal(2, cleaned.Count);

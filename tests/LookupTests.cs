@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.NetworkInformation;
 using PelvoZa.libSvDTO;
 using Xunit;
 
@@ -8,11 +9,23 @@ namespace PelvoZa.DataAccess.Tests
 {
     public class LookupTests
     {
+        /// <summary>
+        /// Counts this process's connections to the stand-in that are still open.
+        /// </summary>
+        private static int OpenConnections()
+        {
+            return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+                .Count(c => c.RemoteEndPoint.Port == 14331 && c.State == TcpState.Established);
+        }
+
         [Fact]
         public void GetLayersMarksDatabaseLayersForDisplayAndAppendsTheOverlays()
         {
-            List<LayerDTO> layers = StandIn.Dal().GetLayers();
+            DAL_CensusData dal = StandIn.Dal();
+            int open = OpenConnections();
+            List<LayerDTO> layers = dal.GetLayers();
 
+            Assert.Equal(open, OpenConnections());
             Assert.Equal(new[] { 1, 2, 25, 26, 27 }, layers.Select(l => l.layerid));
             Assert.Equal(new[] { true, true, false, false, false }, layers.Select(l => l.isDisplayLayer));
             Assert.Equal(new[] { "highways", "expressways", "shorelines" }, layers.Skip(2).Select(l => l.layername));
@@ -31,8 +44,11 @@ namespace PelvoZa.DataAccess.Tests
         [Fact]
         public void GetLayerDataDictionaryReadsTheLayersOwnTable()
         {
-            List<DataDictionaryDTO> dictionary = StandIn.Dal().GetLayerDataDictionary(1);
+            DAL_CensusData dal = StandIn.Dal();
+            int open = OpenConnections();
+            List<DataDictionaryDTO> dictionary = dal.GetLayerDataDictionary(1);
 
+            Assert.Equal(open, OpenConnections());
             Assert.Equal(new[] { "NAME", "POP100", "VAP" }, dictionary.Select(d => d.fieldName));
             Assert.False(dictionary[2].isDisplay);
             Assert.Equal("Highway name", StandIn.Dal().GetLayerDataDictionary(25).Single().detailDesc);

@@ -213,9 +213,7 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                 double curLat = double.Parse(curPoint.STY.ToString());
                 double incrementLat = .009698274 / Math.Pow(2, (level - 7));
                 double remainderLat = Convert.ToInt32(Math.Abs(curLat) / incrementLat) * incrementLat;
-                // The text is built with the current culture; a culture with a comma decimal
-                // separator yields invalid WKT.
-                System.Data.SqlTypes.SqlChars pointInText = new System.Data.SqlTypes.SqlChars("POINT(-" + remainderLng + " " + remainderLat + ")");
+                System.Data.SqlTypes.SqlChars pointInText = new System.Data.SqlTypes.SqlChars("POINT(-" + remainderLng.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + remainderLat.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
                 Microsoft.SqlServer.Types.SqlGeometry tempPoint = Microsoft.SqlServer.Types.SqlGeometry.STPointFromText(pointInText, 4326);
                 returnPolyPoints.Add(tempPoint);
             }

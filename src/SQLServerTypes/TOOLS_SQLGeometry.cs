@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -191,7 +192,7 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                 shape.Add("POLYGON((");
                 var ls = new List<string>();
                 foreach (PointDTO point in mapShape.shapeList[0].ExteriorRing)
-                    ls.Add(point.longitude + " " + point.latitude);
+                    ls.Add(point.longitude.ToString(CultureInfo.InvariantCulture) + " " + point.latitude.ToString(CultureInfo.InvariantCulture));
                 shape.Add(string.Join(",", ls));
                 shape.Add("))");
             }
@@ -278,11 +279,11 @@ namespace PelvoZa.DataAccess.SQLServerTypes
             // for every box.
             StringBuilder wkt = new StringBuilder();
             wkt.Append("POLYGON((");
-            wkt.Append(west.ToString() + " " + south.ToString() + ",");
-            wkt.Append(east.ToString() + " " + south.ToString() + ",");
-            wkt.Append(east.ToString() + " " + north.ToString() + ",");
-            wkt.Append(west.ToString() + " " + north.ToString() + ",");
-            wkt.Append(west.ToString() + " " + south.ToString());
+            wkt.Append(west.ToString(CultureInfo.InvariantCulture) + " " + south.ToString(CultureInfo.InvariantCulture) + ",");
+            wkt.Append(east.ToString(CultureInfo.InvariantCulture) + " " + south.ToString(CultureInfo.InvariantCulture) + ",");
+            wkt.Append(east.ToString(CultureInfo.InvariantCulture) + " " + north.ToString(CultureInfo.InvariantCulture) + ",");
+            wkt.Append(west.ToString(CultureInfo.InvariantCulture) + " " + north.ToString(CultureInfo.InvariantCulture) + ",");
+            wkt.Append(west.ToString(CultureInfo.InvariantCulture) + " " + south.ToString(CultureInfo.InvariantCulture));
             wkt.Append("))");
 
             SqlChars sc = new SqlChars(new SqlString(wkt.ToString()));
@@ -448,7 +449,7 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                                (double)intersectLine.STEndPoint().STX) / 2 + (double)intersectLine.STEndPoint().STX;
 
 
-            SqlGeometry point = SqlGeometry.STGeomFromText(new SqlChars(new SqlString("POINT(" + pointLon + " " + pointLat + ")")), 4326);
+            SqlGeometry point = SqlGeometry.STGeomFromText(new SqlChars(new SqlString("POINT(" + pointLon.ToString(CultureInfo.InvariantCulture) + " " + pointLat.ToString(CultureInfo.InvariantCulture) + ")")), 4326);
 
             if (point.STWithin(geom))
             {
@@ -467,7 +468,7 @@ namespace PelvoZa.DataAccess.SQLServerTypes
 
             try
             {
-                SqlChars horizontal = new SqlChars(new SqlString("LINESTRING(" + lonTop + " " + latLeft + ", " + lonBottom + " " + latRight + ")"));
+                SqlChars horizontal = new SqlChars(new SqlString("LINESTRING(" + lonTop.ToString(CultureInfo.InvariantCulture) + " " + latLeft.ToString(CultureInfo.InvariantCulture) + ", " + lonBottom.ToString(CultureInfo.InvariantCulture) + " " + latRight.ToString(CultureInfo.InvariantCulture) + ")"));
                 SqlGeometry testGeom = SqlGeometry.STGeomFromText(horizontal, 4326);
                 SqlGeometry geomIntersection = testGeom.STIntersection(geom);
 
@@ -552,11 +553,11 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                     // polyPoints must already end on its start point for the parse to succeed.
                     if (pointIndex < polygonTool.polyPoints.Count)
                     {
-                        strBuilder.Append(tempPoint.STX.ToString() + " " + tempPoint.STY.ToString() + ",");
+                        strBuilder.Append(tempPoint.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + tempPoint.STY.Value.ToString(CultureInfo.InvariantCulture) + ",");
                     }
                     else
                     {
-                        strBuilder.Append(tempPoint.STX.ToString() + " " + tempPoint.STY.ToString());
+                        strBuilder.Append(tempPoint.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + tempPoint.STY.Value.ToString(CultureInfo.InvariantCulture));
                     }
 
                     pointIndex++;
@@ -575,11 +576,11 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                         SqlGeometry tempPoint = point;
                         if (pointIndex < ir.irPoints.Count)
                         {
-                            strBuilder.Append(tempPoint.STX.ToString() + " " + tempPoint.STY.ToString() + ",");
+                            strBuilder.Append(tempPoint.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + tempPoint.STY.Value.ToString(CultureInfo.InvariantCulture) + ",");
                         }
                         else
                         {
-                            strBuilder.Append(tempPoint.STX.ToString() + " " + tempPoint.STY.ToString());
+                            strBuilder.Append(tempPoint.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + tempPoint.STY.Value.ToString(CultureInfo.InvariantCulture));
                         }
 
                         pointIndex++;
