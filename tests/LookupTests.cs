@@ -15,7 +15,7 @@ namespace PelvoZa.DataAccess.Tests
         private static int OpenConnections()
         {
             return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
-                .Count(c => c.RemoteEndPoint.Port == 14331 && c.State == TcpState.Established);
+                .Count(c => c.RemoteEndPoint.Port == StandIn.Port && c.State == TcpState.Established);
         }
 
         [Fact]

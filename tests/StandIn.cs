@@ -13,9 +13,11 @@ namespace PelvoZa.DataAccess.Tests
     /// </summary>
     public static class StandIn
     {
+        public const int Port = 14331;
+
         private static readonly Lazy<bool> started = new Lazy<bool>(() =>
         {
-            new TdsServer(14331, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sample.sql"))).Start();
+            new TdsServer(Port, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sample.sql"))).Start();
             DAL_Global.InitializeLocalStorageOfDatabaseLookupTables();
             return true;
         });
