@@ -164,14 +164,14 @@ namespace PelvoZa.DataAccess
                 // CommandTimeout is in seconds, so 60000 allows the summary about 16.7 hours
                 // instead of the 30-second default.
                 cmd.CommandTimeout = 60000;
-                SqlParameter pZoomlevel = cmd.Parameters.AddWithValue("iDistrictID", iDistrictID);
-                pZoomlevel.Direction = System.Data.ParameterDirection.Input;
-                SqlParameter pLayerID = cmd.Parameters.AddWithValue("iRegionIDList", iRegionIDList);
-                pLayerID.Direction = System.Data.ParameterDirection.Input;
-                SqlParameter pNorth = cmd.Parameters.AddWithValue("iSourceLayerIDList", iSourceLayerIDList);
-                pNorth.Direction = System.Data.ParameterDirection.Input;
-                SqlParameter pEast = cmd.Parameters.AddWithValue("iDictionaryIDList", iDictionaryIDList);
-                pEast.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pDistrictID = cmd.Parameters.AddWithValue("iDistrictID", iDistrictID);
+                pDistrictID.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pRegionIDList = cmd.Parameters.AddWithValue("iRegionIDList", iRegionIDList);
+                pRegionIDList.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pSourceLayerIDList = cmd.Parameters.AddWithValue("iSourceLayerIDList", iSourceLayerIDList);
+                pSourceLayerIDList.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pDictionaryIDList = cmd.Parameters.AddWithValue("iDictionaryIDList", iDictionaryIDList);
+                pDictionaryIDList.Direction = System.Data.ParameterDirection.Input;
                 con.Open();
                 using (SqlDataReader rdr = cmd.ExecuteReader())
                 {
@@ -237,14 +237,14 @@ namespace PelvoZa.DataAccess
             {
                 SqlCommand cmd = new SqlCommand(EXEC, con);
                 cmd.CommandType = CommandType.StoredProcedure;
-                SqlParameter pZoomlevel = cmd.Parameters.AddWithValue("iDistrictID", iDistrictID);
-                pZoomlevel.Direction = System.Data.ParameterDirection.Input;
-                SqlParameter pLayerID = cmd.Parameters.AddWithValue("iRegionIDList", iRegionIDList);
-                pLayerID.Direction = System.Data.ParameterDirection.Input;
-                SqlParameter pNorth = cmd.Parameters.AddWithValue("iSourceLayerIDList", iSourceLayerIDList);
-                pNorth.Direction = System.Data.ParameterDirection.Input;
-                SqlParameter pEast = cmd.Parameters.AddWithValue("iDictionaryIDList", iDictionaryIDList);
-                pEast.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pDistrictID = cmd.Parameters.AddWithValue("iDistrictID", iDistrictID);
+                pDistrictID.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pRegionIDList = cmd.Parameters.AddWithValue("iRegionIDList", iRegionIDList);
+                pRegionIDList.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pSourceLayerIDList = cmd.Parameters.AddWithValue("iSourceLayerIDList", iSourceLayerIDList);
+                pSourceLayerIDList.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pDictionaryIDList = cmd.Parameters.AddWithValue("iDictionaryIDList", iDictionaryIDList);
+                pDictionaryIDList.Direction = System.Data.ParameterDirection.Input;
                 con.Open();
                 using (SqlDataReader rdr = cmd.ExecuteReader())
                 {
@@ -336,8 +336,8 @@ namespace PelvoZa.DataAccess
             {
                 SqlCommand cmd = new SqlCommand(EXEC, con);
                 cmd.CommandType = CommandType.StoredProcedure;
-                SqlParameter pZoomlevel = cmd.Parameters.AddWithValue("iLayerID", iLayerID);
-                pZoomlevel.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pLayerID = cmd.Parameters.AddWithValue("iLayerID", iLayerID);
+                pLayerID.Direction = System.Data.ParameterDirection.Input;
                 SqlParameter pRegionID = cmd.Parameters.AddWithValue("iRegionID", iRegionID);
                 pRegionID.Direction = System.Data.ParameterDirection.Input;
                 con.Open();
@@ -386,8 +386,8 @@ namespace PelvoZa.DataAccess
             {
                 SqlCommand cmd = new SqlCommand(EXEC, con);
                 cmd.CommandType = CommandType.StoredProcedure;
-                SqlParameter pLayerID = cmd.Parameters.AddWithValue("iTableIDList", iTableIDList);
-                pLayerID.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pTableIDList = cmd.Parameters.AddWithValue("iTableIDList", iTableIDList);
+                pTableIDList.Direction = System.Data.ParameterDirection.Input;
                 
                 con.Open();
                 using (SqlDataReader rdr = cmd.ExecuteReader())
@@ -436,8 +436,8 @@ namespace PelvoZa.DataAccess
             {
                 SqlCommand cmd = new SqlCommand(EXEC, con);
                 cmd.CommandType = CommandType.StoredProcedure;
-                SqlParameter pLayerID = cmd.Parameters.AddWithValue("uogIDList", iUogIDList);
-                pLayerID.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pUogIDList = cmd.Parameters.AddWithValue("uogIDList", iUogIDList);
+                pUogIDList.Direction = System.Data.ParameterDirection.Input;
 
                 con.Open();
                 using (SqlDataReader rdr = cmd.ExecuteReader())
@@ -468,8 +468,8 @@ namespace PelvoZa.DataAccess
                 SqlCommand cmd = new SqlCommand(EXEC, con);
                 cmd.CommandType = CommandType.StoredProcedure;
 
-                SqlParameter iTargetLayerID = cmd.Parameters.AddWithValue("targetLayerID", targetLayerID);
-                iTargetLayerID.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pTargetLayerID = cmd.Parameters.AddWithValue("targetLayerID", targetLayerID);
+                pTargetLayerID.Direction = System.Data.ParameterDirection.Input;
                 SqlParameter pRegionIDList = cmd.Parameters.AddWithValue("regionIDList", regionIDListStr);
                 pRegionIDList.Direction = System.Data.ParameterDirection.Input;
                 SqlParameter pDictionaryID = cmd.Parameters.AddWithValue("dictionaryID", dictionaryID);
@@ -743,8 +743,8 @@ namespace PelvoZa.DataAccess
             {
                 SqlCommand cmd = new SqlCommand(EXEC, con);
                 cmd.CommandType = CommandType.StoredProcedure;
-                SqlParameter pLayerID = cmd.Parameters.AddWithValue("uogIDList", iUogIDList);
-                pLayerID.Direction = System.Data.ParameterDirection.Input;
+                SqlParameter pUogIDList = cmd.Parameters.AddWithValue("uogIDList", iUogIDList);
+                pUogIDList.Direction = System.Data.ParameterDirection.Input;
 
                 con.Open();
                 using (SqlDataReader rdr = cmd.ExecuteReader())
