@@ -355,7 +355,7 @@ namespace PelvoZa.DataAccess
         //Added 03-27-2012
         public List<LayerFieldDataDTO> GetLayerFieldData(int iLayerID)
         {
-            List<LayerFieldDataDTO> ePolygonData = new List<LayerFieldDataDTO>();
+            List<LayerFieldDataDTO> eLayerFieldDataList = new List<LayerFieldDataDTO>();
             string EXEC = "usp_tl10GetLayerFieldData10";
             using (SqlConnection con = Connect())
             {
@@ -368,12 +368,12 @@ namespace PelvoZa.DataAccess
                 {
                     while (rdr.Read())
                     {
-                        ePolygonData.Add(LayerFieldDataDTODataContract.DataContract(rdr));
+                        eLayerFieldDataList.Add(LayerFieldDataDTODataContract.DataContract(rdr));
                     }
                 }
             }//end using (SqlConnection con = Connect())
 
-            return ePolygonData;
+            return eLayerFieldDataList;
         }
         //end Added 03-27-2012
 
@@ -894,7 +894,7 @@ namespace PelvoZa.DataAccess
         //Added 08-07-2012
         public List<DataDictionaryDenominatorDTO> GetDataDictionaryDenominators(string iDataPartIDList)
         {
-            List<DataDictionaryDenominatorDTO> ddpDTOList = new List<DataDictionaryDenominatorDTO>();
+            List<DataDictionaryDenominatorDTO> denominatorDTOList = new List<DataDictionaryDenominatorDTO>();
             string EXEC = "usp_tl10GetDataDictionaryDenominators10";
             using (SqlConnection con = Connect())
             {
@@ -907,12 +907,12 @@ namespace PelvoZa.DataAccess
                 {
                     while (rdr.Read())
                     {
-                        ddpDTOList.Add(DataDictionaryDenominatorDTODataContract.DataContract(rdr));
+                        denominatorDTOList.Add(DataDictionaryDenominatorDTODataContract.DataContract(rdr));
                     }
                 }
             }//end using (SqlConnection con = Connect())
 
-            return ddpDTOList;
+            return denominatorDTOList;
         }//end GetDataDictionaryDenominators
 
         //Added 8-30-2012 for mashup display

@@ -9,7 +9,7 @@ namespace PelvoZa.DataAccess.Extensions
         {
             // Every int column must be non-null; the string columns turn NULL into an empty
             // string.
-            ACSDistrictSummaryReportDefinitionDTO apcReportDef = new ACSDistrictSummaryReportDefinitionDTO
+            ACSDistrictSummaryReportDefinitionDTO acsReportDef = new ACSDistrictSummaryReportDefinitionDTO
                                               {
                                                   detailDesc = rdr["detailDesc"].ToString(),
                                                   dictionaryID = (int) rdr["dictionaryID"],
@@ -22,7 +22,7 @@ namespace PelvoZa.DataAccess.Extensions
                                                   subject_area = rdr["subject_area"].ToString()
                                               };
 
-            return (apcReportDef);
+            return (acsReportDef);
         }
     }
 }

@@ -11,12 +11,12 @@ namespace PelvoZa.DataAccess.Extensions
         /// </summary>
         public static DistrictDataSummaryDTO DataContract(IDataReader rdr)
         {
-            DistrictDataSummaryDTO dg = new DistrictDataSummaryDTO
+            DistrictDataSummaryDTO dsDTO = new DistrictDataSummaryDTO
             {
                 dictionaryID = (int)rdr["id"],
                 dataValueSum= (long)rdr["dataValueSum"]
             };
-            return (dg);
+            return (dsDTO);
         }
     }
 }

@@ -45,16 +45,16 @@ namespace PelvoZa.DataAccess.SQLServerTypes
 
 
             List<Polygon> newPolygonList = new List<Polygon>();
-            foreach (Polygon thisPolyHelper in polygons)
+            foreach (Polygon thisPolygon in polygons)
             {
 
-                Microsoft.SqlServer.Types.SqlGeometry first = thisPolyHelper.polyPoints[0];
-                Microsoft.SqlServer.Types.SqlGeometry last = thisPolyHelper.polyPoints[0];
+                Microsoft.SqlServer.Types.SqlGeometry first = thisPolygon.polyPoints[0];
+                Microsoft.SqlServer.Types.SqlGeometry last = thisPolygon.polyPoints[0];
 
 
                 int ii = 0;
                 List<Microsoft.SqlServer.Types.SqlGeometry> tempPolyPointList = new List<Microsoft.SqlServer.Types.SqlGeometry>();
-                foreach (Microsoft.SqlServer.Types.SqlGeometry g in thisPolyHelper.polyPoints)
+                foreach (Microsoft.SqlServer.Types.SqlGeometry g in thisPolygon.polyPoints)
                 {
                     // Starting last at the first point skips it here; it is put back at both ends
                     // after Distinct.
@@ -75,35 +75,35 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                    = tempPolyPointList
                    .Distinct(new DistinctPointComparer());
 
-                thisPolyHelper.polyPoints = distinctList.ToList();
+                thisPolygon.polyPoints = distinctList.ToList();
                   // A closed ring needs at least three distinct vertices plus the closing point;
                   // the count check here is on distinct points only, before first is added back.
-                  if (thisPolyHelper.polyPoints.Count() >3)
+                  if (thisPolygon.polyPoints.Count() >3)
                     {
 
                     
 
-                           if (!thisPolyHelper.polyPoints[0].STEquals(first))
+                           if (!thisPolygon.polyPoints[0].STEquals(first))
                             {
 
-                                thisPolyHelper.polyPoints.Insert(0,first);
+                                thisPolygon.polyPoints.Insert(0,first);
 
                             }
 
-                           if (!thisPolyHelper.polyPoints[thisPolyHelper.polyPoints.Count-1].STEquals(first))
+                           if (!thisPolygon.polyPoints[thisPolygon.polyPoints.Count-1].STEquals(first))
                             {
 
-                                thisPolyHelper.polyPoints.Add(first);
+                                thisPolygon.polyPoints.Add(first);
 
                             }
 
-                           newPolygonList.Add(thisPolyHelper);
+                           newPolygonList.Add(thisPolygon);
                     }
                   // Interior rings are processed only for polygons kept above.
-                  if (thisPolyHelper.polyPoints.Count() > 3)
+                  if (thisPolygon.polyPoints.Count() > 3)
                   {
                       List<interiorRing> iRList = new List<interiorRing>();
-                      foreach (interiorRing iR in thisPolyHelper.irRingList)
+                      foreach (interiorRing iR in thisPolygon.irRingList)
                       {
                           first = iR.irPoints[0];
                           last = first;
@@ -151,8 +151,8 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                               iRList.Add(iR);
                           }
                       }
-                      thisPolyHelper.irRingList.Clear();
-                      thisPolyHelper.irRingList = iRList;
+                      thisPolygon.irRingList.Clear();
+                      thisPolygon.irRingList = iRList;
                   }
 
 

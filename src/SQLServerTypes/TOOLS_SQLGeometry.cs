@@ -530,7 +530,7 @@ namespace PelvoZa.DataAccess.SQLServerTypes
             }
 
             int index = 0;
-            foreach (Polygon polygonTool in polygonsCleaned)
+            foreach (Polygon polygon in polygonsCleaned)
             {
                 if (index == 0)
                 {
@@ -545,13 +545,13 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                 }
 
                 int pointIndex = 1;
-                foreach (SqlGeometry point in polygonTool.polyPoints)
+                foreach (SqlGeometry point in polygon.polyPoints)
                 {
                     SqlGeometry tempPoint = point;
                     // A comma goes after every vertex except the last, and the same rule is used
                     // for interior rings below. No closing vertex is added here, so each ring in
                     // polyPoints must already end on its start point for the parse to succeed.
-                    if (pointIndex < polygonTool.polyPoints.Count)
+                    if (pointIndex < polygon.polyPoints.Count)
                     {
                         strBuilder.Append(tempPoint.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + tempPoint.STY.Value.ToString(CultureInfo.InvariantCulture) + ",");
                     }
@@ -566,7 +566,7 @@ namespace PelvoZa.DataAccess.SQLServerTypes
 
                 strBuilder.Append(")");
 
-                foreach (interiorRing ir in polygonTool.irRingList)
+                foreach (interiorRing ir in polygon.irRingList)
                 {
                     strBuilder.Append(",(");
 
@@ -746,9 +746,9 @@ namespace PelvoZa.DataAccess.SQLServerTypes
             bool validTest = (bool)returnGeom.STIsValid();
             string WKTTest = returnGeom.ToString();
 
-            int numExteriorRings = (int)geom.STNumInteriorRing();
+            int numInteriorRings = (int)geom.STNumInteriorRing();
 
-            for (int i = 1; i <= numExteriorRings; i++)
+            for (int i = 1; i <= numInteriorRings; i++)
             {
                 if (geom.STInteriorRingN(i).STNumPoints() > 2)
                 {
@@ -756,9 +756,9 @@ namespace PelvoZa.DataAccess.SQLServerTypes
 
                     // The area is measured on the geography type, so the threshold is in geodetic
                     // square metres for SRID 4326, not in degree units.
-                    SqlGeography debugGeog = SqlGeography.STGeomFromText(tempInteriorRing.STAsText(), 4326);
+                    SqlGeography ringGeog = SqlGeography.STGeomFromText(tempInteriorRing.STAsText(), 4326);
 
-                    double ringArea = (double)debugGeog.STArea();
+                    double ringArea = (double)ringGeog.STArea();
 
                     if (ringArea > 0.0000001)
                     {
