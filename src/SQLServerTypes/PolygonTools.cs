@@ -52,7 +52,6 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                 Microsoft.SqlServer.Types.SqlGeometry last = thisPolygon.polyPoints[0];
 
 
-                int ii = 0;
                 List<Microsoft.SqlServer.Types.SqlGeometry> tempPolyPointList = new List<Microsoft.SqlServer.Types.SqlGeometry>();
                 foreach (Microsoft.SqlServer.Types.SqlGeometry g in thisPolygon.polyPoints)
                 {
@@ -66,7 +65,6 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                     }
 
                     last = g;
-                    ii++;
                 }
                 
                 // Distinct also drops the closing point, since it equals the first, so it is added
@@ -107,7 +105,6 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                       {
                           first = iR.irPoints[0];
                           last = first;
-                          ii = 0;
                           List<Microsoft.SqlServer.Types.SqlGeometry> iRTempPolyPointList = new List<Microsoft.SqlServer.Types.SqlGeometry>();
                           foreach (Microsoft.SqlServer.Types.SqlGeometry g in iR.irPoints)
                           {
@@ -119,7 +116,6 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                               }
 
                               last = g;
-                              ii++;
                           }
 
                           IEnumerable<Microsoft.SqlServer.Types.SqlGeometry> distinctIRList

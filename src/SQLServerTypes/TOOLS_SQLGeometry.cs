@@ -305,8 +305,6 @@ namespace PelvoZa.DataAccess.SQLServerTypes
         /// <param name="geometryList">the list of geometries to aggregate.</param>
         public static SqlGeometry AggregateShapes(List<SqlGeometry> geometryList)
         {
-            List<SqlGeometry> originalGeometryList = geometryList;
-
             SqlGeometry mergedShapeRough = new SqlGeometry();
 
             #region PRIMARY METHOD
@@ -323,8 +321,7 @@ namespace PelvoZa.DataAccess.SQLServerTypes
             // This copy is kept in geometryListMergedFirst as the last-resort result.
             mergedShapeRough = mergedShapeRough.STUnion(mergedShapeRough);
 
-            SqlGeometry geometryListMergedFirst = new SqlGeometry();
-            geometryListMergedFirst = mergedShapeRough;
+            SqlGeometry geometryListMergedFirst = mergedShapeRough;
 
             List<Polygon> polygons = PolygonTools.GetPolygons(mergedShapeRough, 20);
 
@@ -338,7 +335,7 @@ namespace PelvoZa.DataAccess.SQLServerTypes
             // geometry when no polygons survive cleaning.
             if (mergedShapeRough.IsNull)
             {
-                mergedShapeRough = UnionSQLGeometries(originalGeometryList);
+                mergedShapeRough = UnionSQLGeometries(geometryList);
             }
 
             // This test is on the WKT text, so any "... EMPTY" geometry type triggers the
@@ -547,17 +544,16 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                 int pointIndex = 1;
                 foreach (SqlGeometry point in polygon.polyPoints)
                 {
-                    SqlGeometry tempPoint = point;
                     // A comma goes after every vertex except the last, and the same rule is used
                     // for interior rings below. No closing vertex is added here, so each ring in
                     // polyPoints must already end on its start point for the parse to succeed.
                     if (pointIndex < polygon.polyPoints.Count)
                     {
-                        strBuilder.Append(tempPoint.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + tempPoint.STY.Value.ToString(CultureInfo.InvariantCulture) + ",");
+                        strBuilder.Append(point.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + point.STY.Value.ToString(CultureInfo.InvariantCulture) + ",");
                     }
                     else
                     {
-                        strBuilder.Append(tempPoint.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + tempPoint.STY.Value.ToString(CultureInfo.InvariantCulture));
+                        strBuilder.Append(point.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + point.STY.Value.ToString(CultureInfo.InvariantCulture));
                     }
 
                     pointIndex++;
@@ -573,14 +569,13 @@ namespace PelvoZa.DataAccess.SQLServerTypes
                     pointIndex = 1;
                     foreach (SqlGeometry point in ir.irPoints)
                     {
-                        SqlGeometry tempPoint = point;
                         if (pointIndex < ir.irPoints.Count)
                         {
-                            strBuilder.Append(tempPoint.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + tempPoint.STY.Value.ToString(CultureInfo.InvariantCulture) + ",");
+                            strBuilder.Append(point.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + point.STY.Value.ToString(CultureInfo.InvariantCulture) + ",");
                         }
                         else
                         {
-                            strBuilder.Append(tempPoint.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + tempPoint.STY.Value.ToString(CultureInfo.InvariantCulture));
+                            strBuilder.Append(point.STX.Value.ToString(CultureInfo.InvariantCulture) + " " + point.STY.Value.ToString(CultureInfo.InvariantCulture));
                         }
 
                         pointIndex++;
@@ -684,10 +679,6 @@ namespace PelvoZa.DataAccess.SQLServerTypes
             {
                 SqlGeometry tempGeom = geom.STGeometryN(i);
 
-                string geometryType = (string)tempGeom.STGeometryType();
-
-                double geometryArea = (double)tempGeom.STArea();
-
                 // The non-short-circuit "|" evaluates all three type comparisons. They are ordinal
                 // and case-sensitive.
                 if ((string)tempGeom.STGeometryType() == "GeometryCollection" |
@@ -743,8 +734,6 @@ namespace PelvoZa.DataAccess.SQLServerTypes
         public static SqlGeometry RemoveGeometryInteriorRings(SqlGeometry geom)
         {
             SqlGeometry returnGeom = MakeValidPolygon(geom.STExteriorRing());
-            bool validTest = (bool)returnGeom.STIsValid();
-            string WKTTest = returnGeom.ToString();
 
             int numInteriorRings = (int)geom.STNumInteriorRing();
 
