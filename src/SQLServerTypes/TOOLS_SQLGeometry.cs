@@ -33,7 +33,6 @@ namespace PelvoZa.DataAccess.SQLServerTypes
 
         public static void BuildMapMultiShapeDTOEntry(SqlGeometry sqlGeom, out MapMultiShapeType parentShapeType, List<MapMultiShapeEntryDTO> mapShapeList)
         {
-            MapMultiShapeEntryDTO entryDTO = new MapMultiShapeEntryDTO();
             parentShapeType = new MapMultiShapeType();
             string sqlGeomShapeType;
             int j;
